@@ -17,6 +17,9 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
 {
     public partial class DotProc : SimpleProc
     {
+        private TiffExportParam param;
+        private Founder.OldDotExport.IDotProcess dotproc;
+
         /// <summary>
         /// Casts the item's parameter to TiffExportParam and parses it once here, so every later
         /// step reads already-parsed settings; a parameter of another type throws here.

@@ -19,6 +19,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
     /// </summary>
     public class PDFExportProc : SimpleProc
     {
+        private PDFParam param;
 
         public PDFExportProc(SimpleHost hold, ref SimpleProcItem item)
             : base(hold, ref item)
