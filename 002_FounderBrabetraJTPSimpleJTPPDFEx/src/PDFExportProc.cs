@@ -293,8 +293,8 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
                     {
                         tstr = strFirstFileName.Substring(iPosDot + 1);
                         strValid[2] = tstr;
+                        strFirstFileName = strFirstFileName.Substring(0, iPosDot);
                     }
-                    strFirstFileName = strFirstFileName.Substring(0, iPosDot);
                 }
                 else if (perstr.Length > 0)//判断文件名是否包含版本号
                 {

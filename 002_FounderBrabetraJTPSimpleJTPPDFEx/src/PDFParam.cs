@@ -204,9 +204,8 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
                     if (m != -1) {
                         subStr = temp.Substring(m + 1);
                         strTemps[2] = subStr;
+                        temp = temp.Substring(0, m);
                     }
-
-                    temp = temp.Substring(0, m);
                 } else if (vStr.Length > 0) {
                     temp += "_";
                     temp += vStr;
