@@ -42,6 +42,21 @@ static class Job
 		return ticket;
 	}
 
+	public static string DotSpec(string path, string color, int jobNo, int width = 64, int height = 48)
+	{
+		return string.Format("<LayoutElement><FileSpec FileName=\"{0}\" SeparationName=\"{1}\" JobNo=\"{2}\" Width=\"{3}\" Height=\"{4}\"/></LayoutElement>", path, color, jobNo, width, height);
+	}
+
+	/// <summary>An in_Page run list of (file, page number) pairs; the first layout element gets the extra attributes.</summary>
+	public static string PageRunList(string firstLayout, params object[] filesAndPages)
+	{
+		string runs = "";
+		for (int i = 0; i < filesAndPages.Length; i += 2)
+			runs += string.Format("<Run><RunSeparation><LayoutElement FZ_PageNo=\"{1}\" {2}><FileSpec FileName=\"{0}\"/></LayoutElement></RunSeparation></Run>",
+				filesAndPages[i], filesAndPages[i + 1], i == 0 ? firstLayout : "");
+		return "<RunList ID=\"in_Page\">" + runs + "</RunList>";
+	}
+
 	public static string Text(Type processor, string name, params object[] args)
 	{
 		string text = new ResourceManager(processor.Namespace + ".Resource", processor.Assembly).GetString(name);
