@@ -238,7 +238,9 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
                 // carried.
                 string destPathName = Path.ChangeExtension(one.PathName, null) + ".pdf";
                 pdfMerge.Create( destPathName);
-                PageIn[] curpages = pages;
+                // A file that holds several of the pages is named once a page; it is merged once,
+                // where it first appears, as the per-file grouping below takes it.
+                PageIn[] curpages = pages.GroupBy(o => o.PathName, StringComparer.CurrentCultureIgnoreCase).Select(o => o.First()).ToArray();
                 for (int i = 0; i < curpages.Length; i++)
                 {
                     PageIn PageObject = curpages[i];
