@@ -13,7 +13,7 @@ namespace Founder.Workflow.Document
 		XmlDocument Jdf { get; }
 		string TicketPath { get; }
 
-		/// <summary>Non-zero when a plate of w x h inches may not be converted on this host.</summary>
+		/// <summary>Non-zero when a plate of w x h inches may not be converted on this host; bH: in high resolution.</summary>
 		int ReportConvert(float fParamW, float fParamH, bool bH);
 	}
 
@@ -33,6 +33,7 @@ namespace Founder.Workflow.Document
 		public XmlDocument Jdf { get; private set; }
 		public string TicketPath { get; private set; }
 
+		/// <summary>The stand-in host has one maximum, for high and low resolution alike.</summary>
 		public int ReportConvert(float fParamW, float fParamH, bool bH)
 		{
 			// The comparisons are false for NaN, so a size that is not a number is refused too.
