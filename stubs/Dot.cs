@@ -184,15 +184,22 @@ namespace PageDot.Interop
 	class PageDot : IPageDot
 	{
 		readonly string pathName;
+		BitPage header;
 
 		public PageDot(string pathName)
 		{
 			this.pathName = pathName;
 		}
 
+		/// <summary>The first page without its rows, read once for the open file.</summary>
+		BitPage Header
+		{
+			get { return header ?? (header = BitPage.Read(pathName, false)); }
+		}
+
 		public int PEPFile()
 		{
-			return BitPage.Read(pathName, false).Bits == 1 ? 0 : 1;
+			return Header.Bits == 1 ? 0 : 1;
 		}
 
 		public PageDotInfo DotInfo()
@@ -203,8 +210,7 @@ namespace PageDot.Interop
 		/// <summary>The first page's size and compression (-1 for one that CompressMode does not name).</summary>
 		public PageDotInfo DotInfo2()
 		{
-			BitPage page = BitPage.Read(pathName, false);
-			return new PageDotInfo { Width = (uint)page.Width, Height = (uint)page.Height, CompressMode = page.Mode };
+			return new PageDotInfo { Width = (uint)Header.Width, Height = (uint)Header.Height, CompressMode = Header.Mode };
 		}
 
 		public void RectOut(object target, int x, int y, int w, int h)
