@@ -29,9 +29,9 @@ public class PDFExportTests
 	public void EachSourceFileIsCopiedIntoEveryFolderUnderItsNewName()
 	{
 		string dir = Job.NewDir(), output;
-		string story = Pdf(dir + "/N1_Story_p0003.pdf", 200, 300), brochure = Pdf(dir + "/N1_Brochure.pdf", 400);
+		string story = Pdf(dir + "/N1_Story_p0003.pdf", 200, 300), brochure = Pdf(dir + "/N1_Brochure.pdf", 400), cover = Pdf(dir + "/Cover.pdf", 500);
 		string ticket = Ticket(dir, "FZ_ExportPDFPath=\"" + dir + "/x|" + dir + "/y\" FZ_OverrideName=\"true\""
-			+ " FZ_OutputNewName=\"&lt;JobName&gt;_&lt;FileName&gt;_&lt;PageNo&gt;\"", Job.PageRunList("", story, 3, story, 4, brochure, 5));
+			+ " FZ_OutputNewName=\"&lt;JobName&gt;_&lt;FileName&gt;_&lt;PageNo&gt;\"", Job.PageRunList("", story, 3, story, 4, brochure, 5, cover, 6));
 
 		Assert.Equal(0, Job.Run("PDFExport", ticket, out output));
 
@@ -39,9 +39,10 @@ public class PDFExportTests
 		Assert.Contains("PRODUCT: " + brochure, output);
 		foreach (string folder in new[] { "/x/", "/y/" })
 		{
-			Assert.Equal(2, Directory.GetFiles(dir + folder).Length);
+			Assert.Equal(3, Directory.GetFiles(dir + folder).Length);
 			Assert.Equal(File.ReadAllBytes(story), File.ReadAllBytes(dir + folder + "Job1_Story_p0003.pdf"));
 			Assert.Equal(File.ReadAllBytes(brochure), File.ReadAllBytes(dir + folder + "Job1_Brochure.pdf"));
+			Assert.Equal(File.ReadAllBytes(cover), File.ReadAllBytes(dir + folder + "Job1_Cover.pdf"));
 		}
 	}
 
@@ -49,15 +50,15 @@ public class PDFExportTests
 	public void KeptAndOriginalFileNamesFollowTheirRules()
 	{
 		string dir = Job.NewDir(), output;
-		string split = Pdf(dir + "/N1_Story_pdf_0012.pdf", 200), page = Pdf(dir + "/N1_Story_p0003.pdf", 200);
+		string split = Pdf(dir + "/N1_Story_pdf_0012.pdf", 200), page = Pdf(dir + "/N1_Story_p0003.pdf", 200), cover = Pdf(dir + "/Cover.pdf", 200);
 
 		Assert.Equal(0, Job.Run("PDFExport", Ticket(dir, "FZ_ExportPDFPath=\"" + dir + "/kept\" FZ_KeepFileName=\"true\" FZ_FileNameLen=\"3\""
 			+ " FZ_ManyPages=\"true\" FZ_OutputNewName=\"&lt;NodeID&gt;_&lt;FileName&gt;.pdf\"", Job.PageRunList("", split, 12)), out output));
 		Assert.Equal(new[] { "Story_0012.pdf" }, Directory.GetFiles(dir + "/kept").Select(Path.GetFileName));
 
 		Assert.Equal(0, Job.Run("PDFExport", Ticket(dir, "FZ_ExportPDFPath=\"" + dir + "/orig\" FZ_RetainOrigFileName=\"true\" FZ_ManyPages=\"true\"",
-			Job.PageRunList("", page, 3)), out output));
-		Assert.Equal(new[] { "story_p0003.pdf" }, Directory.GetFiles(dir + "/orig").Select(Path.GetFileName));
+			Job.PageRunList("", page, 3, cover, 4)), out output));
+		Assert.Equal(new[] { "cover.pdf", "story_p0003.pdf" }, Directory.GetFiles(dir + "/orig").Select(Path.GetFileName).OrderBy(o => o));
 	}
 
 	[Fact]
@@ -73,6 +74,12 @@ public class PDFExportTests
 		Assert.Equal(0, Job.Run("PDFExport", ticket, out output));
 		Assert.Equal(0U, PDFFileParser.COMHost.Exist("PDFMerge"));
 		Assert.Equal(0, Job.Run("PDFExport", ticket, out output));
+		// A first file with no node ID in its name.
+		string cover = Pdf(dir + "/Cover.pdf", 500);
+		Assert.Equal(0, Job.Run("PDFExport", Ticket(dir, "FZ_ExportPDFPath=\"" + dir + "/x\" FZ_ExportPDFMergePages=\"true\" FZ_OutputNewName=\"&lt;JobName&gt;_&lt;NodeID&gt;\"",
+			Job.PageRunList("", cover, 1, brochure, 2)), out output));
+		using (var merged = PdfReader.Open(dir + "/x/Job1.pdf", PdfDocumentOpenMode.Import))
+			Assert.Equal(new[] { 500.0, 400.0 }, merged.Pages.Cast<PdfPage>().Select(o => Math.Round(o.Width.Point)));
 
 		foreach (string folder in new[] { "/x/", "/y/" })
 		{

@@ -263,7 +263,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
             string strFirstFileName = strDestFileName.Substring(strDestFileName.LastIndexOf('\\') + 1);//获取D:\test.pdf文件的名字test.pdf
             int iPosNodeID = strFirstFileName.IndexOf('_');
 
-            strValid[1] = strFirstFileName.Substring(0, iPosNodeID);//获取节点名
+            if (iPosNodeID != -1) { strValid[1] = strFirstFileName.Substring(0, iPosNodeID); }//获取节点名
             strFirstFileName = strFirstFileName.Substring(iPosNodeID + 1);//获取文件名     
             int iPosDot = strFirstFileName.LastIndexOf('.');
 

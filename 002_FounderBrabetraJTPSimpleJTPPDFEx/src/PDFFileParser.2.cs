@@ -111,10 +111,10 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
             }
             string strFirstFileName = strDestFileName.Substring(strDestFileName.LastIndexOf('\\') + 1);//获取D:\test.pdf文件的名字test.pdf
             // The text before the first underscore is taken as the node ID; a name with no
-            // underscore makes Substring throw, because IndexOf returns -1.
+            // underscore has none, and all of it is the file name.
             int iPosNodeID = strFirstFileName.IndexOf('_');
 
-            strValid[1] = strFirstFileName.Substring(0, iPosNodeID);//获取节点名
+            if (iPosNodeID != -1) { strValid[1] = strFirstFileName.Substring(0, iPosNodeID); }//获取节点名
             strFirstFileName = strFirstFileName.Substring(iPosNodeID + 1);//获取文件名     
             int iPosDot = strFirstFileName.LastIndexOf('.');
 

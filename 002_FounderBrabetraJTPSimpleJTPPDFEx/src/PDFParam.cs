@@ -168,11 +168,13 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
                 return true;
             }
 
-            // Name form is NodeID_rest; a name with no '_' makes Substring(0, -1) throw.
+            // Name form is NodeID_rest; a name with no '_' keeps the operation's node ID.
             string temp = strDestFileName.Substring(strDestFileName.LastIndexOf('\\') + 1);
 
             int m = temp.IndexOf('_');
-            strTemps[1] = temp.Substring(0, m);
+            if (m != -1) {
+                strTemps[1] = temp.Substring(0, m);
+            }
 
             temp = temp.Substring(m + 1);
             // 移除文件名后缀
