@@ -55,9 +55,11 @@ namespace Founder.PDF
 			page = null;
 		}
 
+		/// <summary>Saves the merged PDF and releases the files; a merge with no page appended writes no file.</summary>
 		public void Close()
 		{
-			merged.Save(mergedPathName);
+			if (merged.PageCount > 0)
+				merged.Save(mergedPathName);
 			Dispose();
 		}
 

@@ -241,36 +241,43 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
                 // A file that holds several of the pages is named once a page; it is merged once,
                 // where it first appears, as the per-file grouping below takes it.
                 PageIn[] curpages = pages.GroupBy(o => o.PathName, StringComparer.CurrentCultureIgnoreCase).Select(o => o.First()).ToArray();
-                for (int i = 0; i < curpages.Length; i++)
+                try
                 {
-                    PageIn PageObject = curpages[i];
-                    Founder.Brabetra.PageInfoClass pageInfo = new PageInfoClass();
-                    try
+                    for (int i = 0; i < curpages.Length; i++)
                     {
-                        pageInfo.OpenPDF(PageObject.PathName);
-                        // Every page of each source PDF is appended in order; a page that fails to
-                        // append (null) is skipped without stopping the merge.
-                        pageInfo.SetCurPage(1);
-
-                        int count = pageInfo.GetPageCount();
-                        for (int j = 1; j <= count; j++)
+                        PageIn PageObject = curpages[i];
+                        Founder.Brabetra.PageInfoClass pageInfo = new PageInfoClass();
+                        try
                         {
-                            Founder.PDF.IMergedPage newPage = pdfMerge.AppendPage2(PageObject.PathName, j);
-                            if (newPage == null)
-                                continue;
-                            pdfMerge.FinishAppend(ref newPage);
-                        }
+                            pageInfo.OpenPDF(PageObject.PathName);
+                            // Every page of each source PDF is appended in order; a page that fails to
+                            // append (null) is skipped without stopping the merge.
+                            pageInfo.SetCurPage(1);
 
-                    }
-                    finally
-                    {
-                        // Closed in finally so an exception in appending does not leave the source
-                        // PDF open.
-                        pageInfo.ClosePDF();
+                            int count = pageInfo.GetPageCount();
+                            for (int j = 1; j <= count; j++)
+                            {
+                                Founder.PDF.IMergedPage newPage = pdfMerge.AppendPage2(PageObject.PathName, j);
+                                if (newPage == null)
+                                    continue;
+                                pdfMerge.FinishAppend(ref newPage);
+                            }
+
+                        }
+                        finally
+                        {
+                            // Closed in finally so an exception in appending does not leave the source
+                            // PDF open.
+                            pageInfo.ClosePDF();
+                        }
                     }
                 }
-
-                pdfMerge.Close();
+                finally
+                {
+                    // Closed in finally as well, so a source that fails to open or append does
+                    // not leave the merged file open.
+                    pdfMerge.Close();
+                }
                 // The merged result is reported with the single page number 0.
                 PDFFile[] read = new PDFFile[] { new PDFFile(destPathName, new int[] { 0 }) };
                 return read.AsEnumerable().Cast<IDocItem>();
