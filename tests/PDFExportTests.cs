@@ -52,9 +52,13 @@ public class PDFExportTests
 		string dir = Job.NewDir(), output;
 		string split = Pdf(dir + "/N1_Story_pdf_0012.pdf", 200), page = Pdf(dir + "/N1_Story_p0003.pdf", 200), cover = Pdf(dir + "/Cover.pdf", 200);
 
-		Assert.Equal(0, Job.Run("PDFExport", Ticket(dir, "FZ_ExportPDFPath=\"" + dir + "/kept\" FZ_KeepFileName=\"true\" FZ_FileNameLen=\"3\""
-			+ " FZ_ManyPages=\"true\" FZ_OutputNewName=\"&lt;NodeID&gt;_&lt;FileName&gt;.pdf\"", Job.PageRunList("", split, 12)), out output));
-		Assert.Equal(new[] { "Story_0012.pdf" }, Directory.GetFiles(dir + "/kept").Select(Path.GetFileName));
+		// The kept name is the same whether the pattern ends in ".pdf" or not.
+		foreach (string ext in new[] { ".pdf", "" })
+		{
+			Assert.Equal(0, Job.Run("PDFExport", Ticket(dir, "FZ_ExportPDFPath=\"" + dir + "/kept" + ext + "\" FZ_KeepFileName=\"true\" FZ_FileNameLen=\"3\""
+				+ " FZ_ManyPages=\"true\" FZ_OutputNewName=\"&lt;NodeID&gt;_&lt;FileName&gt;" + ext + "\"", Job.PageRunList("", split, 12)), out output));
+			Assert.Equal(new[] { "Story_0012.pdf" }, Directory.GetFiles(dir + "/kept" + ext).Select(Path.GetFileName));
+		}
 
 		Assert.Equal(0, Job.Run("PDFExport", Ticket(dir, "FZ_ExportPDFPath=\"" + dir + "/orig\" FZ_RetainOrigFileName=\"true\" FZ_ManyPages=\"true\"",
 			Job.PageRunList("", page, 3, cover, 4)), out output));

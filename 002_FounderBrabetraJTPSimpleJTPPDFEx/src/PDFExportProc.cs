@@ -144,7 +144,9 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
                         {
                             if (param.KeepFileName)
                             {
-                                iRetVal = CopyFile2MultiPath(exportPath, param.SourcePathName, modifyOutPutName() + ".pdf", param.OverrideName);
+                                // A kept name that modifyOutPutName built already ends in ".pdf".
+                                string keptName = modifyOutPutName();
+                                iRetVal = CopyFile2MultiPath(exportPath, param.SourcePathName, keptName.EndsWith(".pdf") ? keptName : keptName + ".pdf", param.OverrideName);
                             }
                             else
                             {
@@ -328,7 +330,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
         private string fetchRetainNum()
         {
             string x = param.DestFileName.Substring(param.DestFileName.LastIndexOf("_"));
-            x = x.Remove(x.LastIndexOf("."));
+            if (x.LastIndexOf(".") != -1) x = x.Remove(x.LastIndexOf("."));
             if (IsNum(x)) return x;
             else return "";
         }
