@@ -110,19 +110,26 @@ public class DotExportTests
 	public void ClearDirtEmptiesTheJobFolderFirst()
 	{
 		string dir = Job.NewDir(), output;
-		Directory.CreateDirectory(dir + "/out/Job1");
-		File.WriteAllText(dir + "/out/Job1/old.tif", "from an earlier run");
+		string spec = Plate(dir, "N1_A_600_Cyan.tif", "Cyan", 0);
 
-		Job.SetRegistry("DotExporClearDirt", "true");
-		try
+		// With or without the job's sub-directory, the job folder is the one cleared and written.
+		foreach (string subDirectory in new[] { "false", "true" })
 		{
-			Assert.Equal(0, Job.Run("DotExport", Ticket(dir, "FZ_OutputPath=\"" + dir + "/out\"", Plate(dir, "N1_A_600_Cyan.tif", "Cyan", 0)), out output));
+			string outDir = dir + "/out" + subDirectory;
+			Directory.CreateDirectory(outDir + "/Job1");
+			File.WriteAllText(outDir + "/Job1/old.tif", "from an earlier run");
+
+			Job.SetRegistry("DotExporClearDirt", "true");
+			try
+			{
+				Assert.Equal(0, Job.Run("DotExport", Ticket(dir, "FZ_OutputPath=\"" + outDir + "\" FZ_SubDirectoryEnable=\"" + subDirectory + "\"", spec), out output));
+			}
+			finally
+			{
+				Job.SetRegistry("DotExporClearDirt", null);
+			}
+			Assert.Equal(new[] { "N1_A_600_Cyan.tif" }, Directory.GetFiles(outDir + "/Job1").Select(Path.GetFileName));
 		}
-		finally
-		{
-			Job.SetRegistry("DotExporClearDirt", null);
-		}
-		Assert.Equal(new[] { "N1_A_600_Cyan.tif" }, Directory.GetFiles(dir + "/out/Job1").Select(Path.GetFileName));
 	}
 
 	[Fact]

@@ -67,13 +67,13 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
                 }).ToArray();
             if (param.ClearDir)
             {
-                // The job-name folder is appended again here, so with SubDirectoryEnable also set
-                // the path holds the job name twice. Only the part with DividedIndex 0 deletes old
-                // output, so later parts of the same job do not wipe files written by earlier
-                // ones.
+                // The job-name folder is appended here unless SubDirectoryEnable has appended it
+                // already. Only the part with DividedIndex 0 deletes old output, so later parts of
+                // the same job do not wipe files written by earlier ones.
                 TiffDir = TiffDir.Select(dir =>
                 {
-                    dir = System.IO.Path.Combine(dir, param.JobName);
+                    if (!param.SubDirectoryEnable || string.IsNullOrEmpty(param.TiffExportDirList))
+                        dir = System.IO.Path.Combine(dir, param.JobName);
                     if (param.DividedIndex == 0)
                     {
                         if (Directory.Exists(dir))
