@@ -4,12 +4,13 @@ public class PepException : Exception
 {
     private string msg;
     public PepException(string message)
+        : base(message)
     {
         this.msg = message;
     }
     /// <summary>
-    /// This hides Exception.Message. Read through an Exception reference, the base default message
-    /// appears instead of msg.
+    /// This hides Exception.Message; read through an Exception reference, the base gives the same
+    /// text.
     /// </summary>
     public string Message
     {
