@@ -135,10 +135,9 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
                 {
                     ret = 1;
                 }
-                // Because ret is never reset, one failed plate stops the copying of every later
-                // plate's output, though later plates are still converted and their temporary
-                // files deleted.
-                if (ret != 1)
+                // Only this plate's own result decides its copy: a plate that failed earlier does
+                // not hold back the output of later ones.
+                else
                 {
                     if (CopyFile2MultiPath(TiffDir, DstDotFile, DstTiffFile, param.OverrideName) == 1)
                     {
