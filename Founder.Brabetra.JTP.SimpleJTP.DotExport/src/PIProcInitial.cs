@@ -42,12 +42,11 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
 		/// </remarks>
 		public void Initiate(IProcessHost host)
 		{
-			IProcessHost host2 = host;
 			//将Initial处理器添加到Jobtick调用链中
-			host2.Starting += (o, a) =>
+			host.Starting += (o, a) =>
 			{
 				// Chaining happens when the host raises Starting, not when Initiate is called.
-				host2.Filters().Chain<IFilter>(new InitialFilter());
+				host.Filters().Chain<IFilter>(new InitialFilter());
 			};
 		}
 

@@ -53,11 +53,10 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
 		/// <param name="host">当前插件相关联的处理产品。</param>
 		public void Initiate(IProcessHost host)
 		{
-			IProcessHost host2 = host;
 			// The filter is chained when the host raises Starting, not when Initiate runs.
-			host2.Starting += (o, a) =>
+			host.Starting += (o, a) =>
 			{
-				host2.Filters().Chain<IFilter>(new ParamFilter());
+				host.Filters().Chain<IFilter>(new ParamFilter());
 			};
 		}
 

@@ -6,6 +6,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
 
 	using Founder.Workflow.Document;
 	using Founder.Brabetra;
+	using Founder.Collections;
 	using Founder.Workflow.Process;
 	using Founder.Brabetra.JTP.SimpleJTP.DotExport.JDF;
 
@@ -139,7 +140,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
 				if (color == "Black")   //黑版
 					ret = "." + Source.PageNum + "KX";
 				else
-					ret = "." + Source.PageNum + color[0] + "X"; ;
+					ret = "." + Source.PageNum + color[0] + "X";
 			}
 			else
 			{
@@ -241,7 +242,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
 		private string SimpleDotName(string pathName, string color)
 		{
 			string newName = string.Empty;
-			IResourceService rsrvSvc = Founder.Collections.ServiceHubExtension.Find<IResourceService>(Founder.Brabetra.ExtPoint.Services);
+			IResourceService rsrvSvc = ExtPoint.Services.Find<IResourceService>();
 			DotDisplayName dotDisplayName = rsrvSvc.GetDotDisplayName(pathName, color);
 			if (!string.IsNullOrEmpty(dotDisplayName.strDisplayName))
 			{
@@ -266,7 +267,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
 		private string BrainNewName(string pathName, string color)
 		{
 			string newName = string.Empty;
-			IResourceService rsrvSvc = Founder.Collections.ServiceHubExtension.Find<IResourceService>(Founder.Brabetra.ExtPoint.Services);
+			IResourceService rsrvSvc = ExtPoint.Services.Find<IResourceService>();
 			DotDisplayName dotDisplayName = rsrvSvc.GetDotDisplayName(pathName, color);
 			if (!string.IsNullOrEmpty(dotDisplayName.strDisplayName))
 			{

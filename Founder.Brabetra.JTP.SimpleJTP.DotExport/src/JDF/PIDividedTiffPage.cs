@@ -21,12 +21,11 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport.JDF
 		/// <param name="host"></param>
 		public void Initiate(IProcessHost host)
 		{
-			IProcessHost host2 = host;
-			host2.Starting += (o, a) =>
+			host.Starting += (o, a) =>
 			{
 				// Registers JDF2TiffPageList as the divide operation, so each work item is split
 				// into TIFF pages.
-				host2.Filters().Feature<IDivideOper<IDocItem>>(new JDF2TiffPageList());
+				host.Filters().Feature<IDivideOper<IDocItem>>(new JDF2TiffPageList());
 			};
 		}
 
@@ -71,8 +70,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport.JDF
 			public IEnumerable<IDocItem> Divide(IWorkItem item, OperItem oper)
 			{
 				//返回Tiff page页list
-				return Enumerable.Select(Enumerable.Cast<TiffExport>(new ParseTIFList().Parse(oper))
-					, (o => ProductItemAct.Activate(o)));
+				return new ParseTIFList().Parse(oper).Select(o => ProductItemAct.Activate(o));
 			}
 			#endregion IDivideOper 成员
 		}
