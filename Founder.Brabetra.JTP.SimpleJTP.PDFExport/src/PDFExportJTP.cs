@@ -22,7 +22,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
             this.Slave = ProcessingExAct.Activate();
             Processing.ResourceBasedV(this.Slave);
 
-            this.Slave.Install(new Founder.Brabetra.JTP.FailSafe());
+            this.Slave.Install(new FailSafe());
             this.Slave.Install(new ProcessingEntry());
             this.Slave.Install(new PIDividedPDFFile());
             this.Slave.Install(new PIProcInitial());
@@ -31,13 +31,13 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
             this.Slave.Install(new PIWorkItem());
             this.Slave.Install(new PIProcParam());
 
-            FilterChain.InstallFilter<IWrapInputV, WrapConsumer>(this.Slave);
-            FilterChain.InstallFilter<IWrapInputV, WrapProgress>(this.Slave);
+            this.Slave.InstallFilter<IWrapInputV, WrapConsumer>();
+            this.Slave.InstallFilter<IWrapInputV, WrapProgress>();
         }
 
         protected override void RunOP(IOper iOper)
         {
-			base.RunOP(iOper,@Resource.Running_On,@Resource.ProcessorName,@Resource.Param_Error);
+			base.RunOP(iOper,Resource.Running_On,Resource.ProcessorName,Resource.Param_Error);
         }
 
         /// <summary>

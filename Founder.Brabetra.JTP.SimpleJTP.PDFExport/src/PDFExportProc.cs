@@ -218,9 +218,6 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
         /// </summary>
         private string ReName(string strPathName)
         {
-            string strValidCut = "";
-            string strValidFileName = "";
-            string strValidExt = "";
             int pos = strPathName.LastIndexOf('\\');
             string strOrigin = strPathName.Substring(pos + 1);
 
@@ -306,9 +303,6 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
             }
 
             strValid[2] = strFirstFileName;
-            string strFile;
-
-            strFile = param.SourceFileName;
             strDestFileName = strPattern;
 
             for (int i = 0; i < 4; ++i)

@@ -6,6 +6,7 @@ using System.IO;
 using System.Xml;
 
 using Founder.Collections;
+using Founder.Interop;
 using Founder.Workflow.Document;
 using Founder.Workflow.Process;
 
@@ -58,13 +59,13 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
             }
             else
             {
-                ServiceHubExtension.Find<IResourceService>(ExtPoint.Services)
+                ExtPoint.Services.Find<IResourceService>()
                     .GetOriginName(Pages[0].PathName, ref OriginInfo);
 
                 // The original name from the resource service is the base; its extension is
                 // dropped and any remaining dots become underscores so a later ChangeExtension
                 // cannot cut the name short.
-                string strOutputFileName = new string[] { OriginInfo.strOriginName }[0];
+                string strOutputFileName = OriginInfo.strOriginName;
                 strOutputFileName = Path.ChangeExtension(strOutputFileName, null);
                 strOutputFileName = strOutputFileName.Replace('.', '_');
 
@@ -90,9 +91,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
         /// </summary>
         public static bool RenameDestFileWithPattern(ref string strDestFileName, string strPattern, string SourceFileName, string JobName)
         {
-            string[] strValid;
-
-            strValid = new string[] {JobName,
+            string[] strValid = new string[] {JobName,
                 "","","" };
             string[] strPatternNoSep = { "<JobName>", 
                 "<NodeID>", 
@@ -171,9 +170,6 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
             // the remaining stem.
             strValid[2] = strFirstFileName;
 
-            string strFile;
-            strFile = SourceFileName;
-
             strDestFileName = strPattern;
 
             for (int i = 0; i < 4; ++i)
@@ -217,7 +213,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
             if (COMHost.Exist("PDFMerge") != 0)
                 pdfMerge = (Founder.PDF.IPDFMerging)COMHost.Find("PDFMerge");
             else
-                pdfMerge = (Founder.PDF.IPDFMerging)Founder.Interop.COMActivator.HostCOM<Founder.PDF.PDFMergingClass>(COMHost, "PDFMerge");
+                pdfMerge = COMHost.HostCOM<Founder.PDF.PDFMergingClass>("PDFMerge");
 
             var Pages =
                 from e in nFileSpec.Cast<XmlElement>()
@@ -248,7 +244,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
                     for (int i = 0; i < curpages.Length; i++)
                     {
                         PageIn PageObject = curpages[i];
-                        Founder.Brabetra.PageInfoClass pageInfo = new PageInfoClass();
+                        PageInfoClass pageInfo = new PageInfoClass();
                         try
                         {
                             pageInfo.OpenPDF(PageObject.PathName);

@@ -94,9 +94,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
 
         #region 对参数进行解析
         public override void ParseParam() {
-            XmlElement root;
-
-            root = (XmlElement)Oper.Root.SelectSingleNode(".//ExportRealmParams");
+            XmlElement root = (XmlElement)Oper.Root.SelectSingleNode(".//ExportRealmParams");
             // Takes the first LayoutElement of the in_Page run list; First throws when the list is
             // empty.
             var inList = Oper.Root.SelectNodes("//RunList[@ID = 'in_Page']/Run/RunSeparation/LayoutElement").Cast<XmlElement>().ToList();
@@ -128,15 +126,15 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
             //获取参数
 
 
-            RetainOrgName = JDFExtension.JDFBool(root, "FZ_RetainOrigFileName");
-            RetainPageNum = JDFExtension.JDFBool(root, "FZ_ManyPages");
-            OverrideName = JDFExtension.JDFBool(root, "FZ_OverrideName");
+            RetainOrgName = root.JDFBool("FZ_RetainOrigFileName");
+            RetainPageNum = root.JDFBool("FZ_ManyPages");
+            OverrideName = root.JDFBool("FZ_OverrideName");
             OutputNewName = root.GetAttribute("FZ_OutputNewName");
             ExportPDFPath = root.GetAttribute("FZ_ExportPDFPath");
 
-            KeepFileName = JDFExtension.JDFBool(root, "FZ_KeepFileName");
-            RemoveFileNameLen = JDFExtension.JDFInt(root, "FZ_FileNameLen");
-            MergePages = JDFExtension.JDFBool(root, "FZ_ExportPDFMergePages");
+            KeepFileName = root.JDFBool("FZ_KeepFileName");
+            RemoveFileNameLen = root.JDFInt("FZ_FileNameLen");
+            MergePages = root.JDFBool("FZ_ExportPDFMergePages");
 
             // Keeping the original name implies overriding the output name.
             if (RetainOrgName)
@@ -218,8 +216,6 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
             // remains in temp.
             strTemps[2] = temp;
 
-            string theName = SourceFileName;
-
             // 按照模版中的指定方式来重命名目标文件名
             strDestFileName = strPattern;
             for (int i = 0; i < 4; i++) {
@@ -251,7 +247,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
             if (!RetainOrgName) {
                 return PDFFile.Create(Path.Combine(tempdir, pdfName), Source.Pages);
             } else {
-                ServiceHubExtension.Find<IResourceService>(ExtPoint.Services).GetOriginName(((PdlFile)Source).PathName, ref resPage);
+                ExtPoint.Services.Find<IResourceService>().GetOriginName(Source.PathName, ref resPage);
                 String filename = Path.ChangeExtension(resPage.strOriginName, null);
 
                 //替换掉文件名中的点，防止出现在作业或RIP的结果检查一侧出现作业挂起问题

@@ -49,8 +49,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
         public void Install(IPlugSite site) {
             site.RegisterActSink(this);
             // Also installs one-to-one division; this needs the site to be an IProcessHost.
-            IPluginInit init = new DivideOper121<IDocItem>(0);
-            (site as IProcessHost).Install(init);
+            (site as IProcessHost).Install(new DivideOper121<IDocItem>(0));
         }
 
         public void Uninstall(IPlugSite site) {

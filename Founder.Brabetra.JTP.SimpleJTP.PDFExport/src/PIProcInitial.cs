@@ -23,7 +23,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
         #region IPluginInit Members
         public void Initiate(IProcessHost host) {
             host.Starting += (o, a) => {
-                FilterChain.Chain(host.Filters(), new InitialFilter());
+                host.Filters().Chain(new InitialFilter());
             };
         }
         #endregion

@@ -36,7 +36,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
         public void Initiate(IProcessHost host) {
             // Filters are chained when the host starts, not at Initiate time.
             host.Starting += (o, a) => {
-                FilterChain.Chain(host.Filters(), new ParamFilter());
+                host.Filters().Chain(new ParamFilter());
             };
         }
         #endregion
