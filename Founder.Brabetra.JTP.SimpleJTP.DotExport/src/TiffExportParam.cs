@@ -248,13 +248,13 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
 			{
 				// Dots are turned into underscores. Example: advertising name "Ad.x" on page 12
 				// with resolution "600" and colour Cyan gives "Ad_x_p0012_600_Cyan".
-				string strFatigueDisplayName = dotDisplayName.strDisplayName.Replace('.', '_');
+				string strDisplayName = dotDisplayName.strDisplayName.Replace('.', '_');
 				if (dotDisplayName.nDisplayNameType == DisplayNameType.Advertising)
 				{
-					strFatigueDisplayName = string.Format("{0}_p{1:D4}", strFatigueDisplayName, dotDisplayName.nPageNo);
+					strDisplayName = string.Format("{0}_p{1:D4}", strDisplayName, dotDisplayName.nPageNo);
 				}
 				Source.PageNum = dotDisplayName.nPageNo.ToString();
-				newName = string.Format("{0}_{1}_{2}", strFatigueDisplayName, Source.Resolution, color);
+				newName = string.Format("{0}_{1}_{2}", strDisplayName, Source.Resolution, color);
 			}
 			else
 			{
@@ -271,21 +271,21 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
 			DotDisplayName dotDisplayName = rsrvSvc.GetDotDisplayName(pathName, color);
 			if (!string.IsNullOrEmpty(dotDisplayName.strDisplayName))
 			{
-				string strFatigueDisplayName = dotDisplayName.strDisplayName;
+				string strDisplayName = dotDisplayName.strDisplayName;
 				if (dotDisplayName.nDisplayNameType == DisplayNameType.Advertising)
 				{
 					//去除文件名最后一个点"."号以后部分，只保留广告名
-					strFatigueDisplayName = strFatigueDisplayName.Substring(0, strFatigueDisplayName.LastIndexOf('.'));
-					strFatigueDisplayName = strFatigueDisplayName.Replace('.', '_');
+					strDisplayName = strDisplayName.Substring(0, strDisplayName.LastIndexOf('.'));
+					strDisplayName = strDisplayName.Replace('.', '_');
 				}
 				else
 				{
-					strFatigueDisplayName = strFatigueDisplayName.RemoveNodeID();
+					strDisplayName = strDisplayName.RemoveNodeID();
 				}
 				// Source.PageNum is overwritten here because GetExtName builds the BrainNew
 				// extension from it.
 				Source.PageNum = dotDisplayName.nPageNo.ToString();
-				newName = strFatigueDisplayName;
+				newName = strDisplayName;
 			}
 			else
 			{

@@ -268,14 +268,14 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
 
             if (iPosDot != -1) { strFirstFileName = strFirstFileName.Substring(0, iPosDot); } //去掉文件名后缀
 
-            string perstr = "";
+            string vStr = "";
             iPosDot = strFirstFileName.LastIndexOf('_');
             if (iPosDot != -1)
             {
                 string tstr = strFirstFileName.Substring(iPosDot + 1);
                 if (tstr.Length == 3 && tstr[0] == 'V' && tstr[1] >= '0' && tstr[2] >= '0' && tstr[1] <= '9' && tstr[2] <= '9')
                 {
-                    perstr = tstr;
+                    vStr = tstr;
                     //判断文件名是否包含版本号
                     strFirstFileName = strFirstFileName.Substring(0, iPosDot);
                     iPosDot = strFirstFileName.LastIndexOf('_');
@@ -295,10 +295,10 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
                         strFirstFileName = strFirstFileName.Substring(0, iPosDot);
                     }
                 }
-                else if (perstr.Length > 0)//判断文件名是否包含版本号
+                else if (vStr.Length > 0)//判断文件名是否包含版本号
                 {
                     strFirstFileName = strFirstFileName + "_";
-                    strFirstFileName = strFirstFileName + perstr;
+                    strFirstFileName = strFirstFileName + vStr;
                 }
             }
 

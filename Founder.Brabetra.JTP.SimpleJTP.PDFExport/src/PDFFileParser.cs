@@ -45,17 +45,17 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
             string strDestFilePath = Path.GetTempPath();
             string[] alltheSourceFiles = Pages.Select(o => o.PathName).ToArray();
             // Both the name to rewrite and the source name start as the first page's path; the
-            // pattern rename replaces strDestName1 in place.
-            string strDestName1 = alltheSourceFiles[0];
-            string strDestName2 = alltheSourceFiles[0];
+            // pattern rename replaces strDestName in place.
+            string strDestName = alltheSourceFiles[0];
+            string strSourceName = alltheSourceFiles[0];
             string jobid = oper.Root.GetAttribute("JobID");
-            RenameDestFileWithPattern(ref strDestName1, OutputNewName, strDestName2, jobid);
+            RenameDestFileWithPattern(ref strDestName, OutputNewName, strSourceName, jobid);
             PageResInfo OriginInfo = default(PageResInfo);
             // Without RetainOrigFileName the pattern-built name is used as given, with no
             // extension added here.
             if (!RetainOrigFileName)
             {
-                return PDFFile.Create(Path.Combine(strDestFilePath, strDestName1), pageNos);
+                return PDFFile.Create(Path.Combine(strDestFilePath, strDestName), pageNos);
             }
             else
             {
@@ -121,7 +121,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
 
             if (iPosDot != -1) { strFirstFileName = strFirstFileName.Substring(0, iPosDot); } //去掉文件名后缀
 
-            string perstr = "";
+            string vStr = "";
             iPosDot = strFirstFileName.LastIndexOf('_');
             if (iPosDot != -1)
             {
@@ -135,7 +135,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
                     tstr[2] >= '0' &&
                     tstr[1] <= '9' && tstr[2] <= '9')
                 {
-                    perstr = tstr;
+                    vStr = tstr;
                     //判断文件名是否包含版本号
                     strFirstFileName = strFirstFileName.Substring(0, iPosDot);
                     iPosDot = strFirstFileName.LastIndexOf('_');
@@ -157,12 +157,12 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
                         strFirstFileName = strFirstFileName.Substring(0, iPosDot);
                     }
                 }
-                else if (perstr.Length > 0)//判断文件名是否包含版本号
+                else if (vStr.Length > 0)//判断文件名是否包含版本号
                 {
                     // With no page number the version suffix is put back, so it stays part of
                     // <FileName>.
                     strFirstFileName = strFirstFileName + "_";
-                    strFirstFileName = strFirstFileName + perstr;
+                    strFirstFileName = strFirstFileName + vStr;
                 }
             }
 
@@ -289,7 +289,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport
                 .GroupBy(
                     o => o.PathName,
                     o => o.PageNo,
-                    (@file, pages1) => new PDFFile(@file, pages1.ToArray()),
+                    (file, pageNos) => new PDFFile(file, pageNos.ToArray()),
                     StringComparer.CurrentCultureIgnoreCase)
                 .Cast<IDocItem>();
 

@@ -99,19 +99,19 @@ namespace Founder.Brabetra.JTP.SimpleJTP.PDFExport {
             // empty.
             var inList = Oper.Root.SelectNodes("//RunList[@ID = 'in_Page']/Run/RunSeparation/LayoutElement").Cast<XmlElement>().ToList();
 
-            var BuildingLayout = inList.First();
-            var BuildingNode = (XmlElement)BuildingLayout.ChildNodes[0];
+            var firstLayout = inList.First();
+            var firstNode = (XmlElement)firstLayout.ChildNodes[0];
 
-            string resourceValue = BuildingLayout.GetAttribute("ResType");
+            string resourceValue = firstLayout.GetAttribute("ResType");
             // With no ResType attribute, ExportInx and StartNum keep their prior values.
             if (!string.IsNullOrEmpty(resourceValue)) {
                 int resType = int.Parse(resourceValue);
                 if (resType == INX_TYPE) {
                     // Expected form "mode@start", e.g. "2@1" gives ExportInx 2 and StartNum 1; a
                     // value without '@' makes lists[1] throw.
-                    var ia = BuildingNode.GetAttribute("ExportInx");
+                    var exportInxValue = firstNode.GetAttribute("ExportInx");
 
-                    var lists = ia.Split(new char[] {'@'});
+                    var lists = exportInxValue.Split(new char[] {'@'});
 
                     // 判断是否导出INX信息
                     ExportInx = int.Parse(lists[0]);
