@@ -244,7 +244,7 @@ namespace Founder.Brabetra.JTP.SimpleJTP.DotExport
                 ReportMsg(e.Message, Workflow.JobTicket.MessageType.ERROR);
                 ret = 1;
             }
-            catch (Exception e )
+            catch (Exception)
             {
                 ReportMsg(string.Format(Resource.SRCFILE_FAIL, SrcDotFile), Workflow.JobTicket.MessageType.ERROR);
                 ret = 1;
